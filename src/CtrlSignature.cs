@@ -55,7 +55,7 @@ namespace Library {
         }
         public BorderStyle Border {
             get { return my_border; }
-            set { my_border = value; }
+            set { my_border = value; Invalidate(); }
         }
         public bool Certify {
             get { return my_certify; }
@@ -63,11 +63,11 @@ namespace Library {
         }
         public float Base {
             get { return my_base; }
-            set { my_base = value; }
+            set { my_base = value; Invalidate(); }
         }
         public float Line {
             get { return my_line; }
-            set { my_line = value; }
+            set { my_line = value; Invalidate(); }
         }
         public bool Signed {
             get {
@@ -83,6 +83,7 @@ namespace Library {
                 if (!value && my_signature != null) {
                     my_signature.Dispose();
                     my_signature = null;
+                    Invalidate();
                 }
             }
         }
@@ -107,6 +108,7 @@ namespace Library {
                     // does not refit it.
                     my_signature = Imaging.Signature(value, Color.White, Ratio, Base);
                 }
+                Invalidate();
             }
         }
 

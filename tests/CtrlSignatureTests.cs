@@ -146,6 +146,10 @@ namespace Library.Tests {
             empty.Signature = Ink(130, 65);
             Assert.Equal(new Size(130, 100), empty.Signature.Size);
 
+            // Ya mostrado, cada cambio desde el código lo vuelve a pintar
+            int painted = 0;
+            box.CreateControl();
+            box.Invalidated += (sender, e) => painted++;
             box.Signature = null;
             Assert.False(box.Signed);
             box.Signature = image;
@@ -153,6 +157,7 @@ namespace Library.Tests {
             Assert.False(box.Signed);
             box.Signed = true;
             Assert.False(box.Signed);
+            Assert.Equal(3, painted);
         }
     }
 }
