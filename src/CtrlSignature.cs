@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Library;
 
 namespace Library {
     public delegate Bitmap EventSignatureOn(object sender);
